@@ -13,13 +13,13 @@ namespace HsTftpDllCs
         [DllImport("HsTftpDll.dll", CharSet = CharSet.Ansi)]
         public static extern int HsTftpDllServerStart(int tftp_port, string working_dir);
 
-        [DllImport("HsTftpDll.Dll", CharSet = CharSet.Ansi)]
+        [DllImport("HsTftpDll.dll", CharSet = CharSet.Ansi)]
         public static extern int HsTftpDllClientReceiveFile(string ip_address, int port, string filename, int user_handle, ref int session_handle);
 
-        [DllImport("HsTftpDll.Dll", CharSet = CharSet.Ansi)]
+        [DllImport("HsTftpDll.dll", CharSet = CharSet.Ansi)]
         public static extern int HsTftpDllClientSendFile(string ip_address, int port, string filename, int user_handle, ref int session_handle);
 
-        [DllImport("HsTftpDll.Dll", CharSet = CharSet.Ansi)]
+        [DllImport("HsTftpDll.dll", CharSet = CharSet.Ansi)]
         public static extern int HsTftpDllDestroy();
 
         [DllImport("HsTftpDll.dll", CharSet = CharSet.Ansi)]

@@ -176,7 +176,7 @@ static void *run_session(void *arg)
     struct sockaddr_in from;
     int len, n, tries = 0, send_now = 1, last = 0, ev;
     int known_peer = s->type == TFTPDLL_SESSION_SERVER;
-    uint16_t block = 0;  /* TX: the block sent last; RX: the block acknowledged last */
+    uint16_t block = 0;  /* TX: the block sent last; RX: the block acknowledged last (it wraps at 65536) */
 
     if (!known_peer) {  /* client: the request goes to the server's port */
         pkt[0] = 0;
@@ -187,7 +187,7 @@ static void *run_session(void *arg)
         memcpy(pkt, "\0\4\0\0", 4);  /* ACK 0 accepts the write request */
         len = 4;
     } else {
-        len = 0;  /* a zero ACK below sends block 1 */
+        pkt[1] = len = 0;  /* a zero ACK below sends block 1 */
     }
 
     for (;;) {
@@ -229,9 +229,9 @@ static void *run_session(void *arg)
             break;
         }
         if (s->op == TFTPDLL_SESSION_TX && opcode == OP_ACK && number == block) {
-            if (block > 0) {
+            if (pkt[1] == OP_DATA) {
                 pthread_mutex_lock(&lock);
-                s->block_nr = block;
+                s->block_nr++;
                 s->bytes_nr += len - 4;
                 pthread_mutex_unlock(&lock);
             }
@@ -263,7 +263,7 @@ static void *run_session(void *arg)
                 }
                 block++;
                 pthread_mutex_lock(&lock);
-                s->block_nr = block;
+                s->block_nr++;
                 s->bytes_nr += n - 4;
                 pthread_mutex_unlock(&lock);
                 memcpy(pkt, "\0\4", 2);
@@ -278,7 +278,7 @@ static void *run_session(void *arg)
                 tries = 0;
                 send_now = 1;
             } else {
-                send_now = number == block && block > 0;  /* our ACK was lost: send it again */
+                send_now = number == block && s->block_nr > 0;  /* our ACK was lost: send it again */
             }
         }
     }

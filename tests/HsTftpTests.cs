@@ -5,15 +5,18 @@ using System.IO;
 using System.Linq;
 using System.Net.Sockets;
 using System.Text;
+using System.Reflection;
 using System.Threading;
+using System.Windows.Forms;
 using Xunit;
 
 namespace HsTftpDllCs.Tests
 {
     /// <summary>
     /// The native library through HsTftp, called as Form1 calls it, with the library's own client as
-    /// its server's peer on 127.0.0.1. The library holds one server per process, so the tests of this
-    /// one class run one at a time, and each ends with HsTftpDllDestroy.
+    /// its server's peer on 127.0.0.1, and Form1 itself (it needs a display: Xvfb where there is no
+    /// screen). The library holds one server per process, so the tests of this one class run one at
+    /// a time, and each ends with HsTftpDllDestroy.
     /// </summary>
     public class HsTftpTests : IDisposable
     {
@@ -189,6 +192,43 @@ namespace HsTftpDllCs.Tests
             StartServer();
             HsTftp.HsTftpDllDestroy();
             StartServer();
+        }
+
+        static T Field<T>(Form form, string name)
+        {
+            return (T)form.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(form);
+        }
+
+        static void Call(Form form, string handler)
+        {
+            form.GetType().GetMethod(handler, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(form, new object[] { form, EventArgs.Empty });
+        }
+
+        [Fact]
+        public void DemoServesAndSendsOnAPortAbove32767()
+        {
+            using (var form = new HsTftpNET_DemoCS.Form1())
+            {
+                Call(form, "Form1_Load");
+                foreach (ListViewItem row in Field<ListView>(form, "listViewLocIp").Items)
+                    row.Selected = row.SubItems[1].Text == "127.0.0.1";
+                Field<TextBox>(form, "textBoxServerPort").Text = "40000";
+                Field<TextBox>(form, "textBoxDir").Text = serverDir;
+                Call(form, "buttonStartServer_Click");
+
+                byte[] data = Bytes(700);
+                File.WriteAllBytes(Path.Combine(clientDir, "demo.bin"), data);
+                Field<TextBox>(form, "textBoxIP").Text = "127.0.0.1";
+                Field<TextBox>(form, "textBoxPort").Text = "40000";
+                Field<TextBox>(form, "textBox1").Text = Path.Combine(clientDir, "demo.bin");
+                Call(form, "buttonSend_Click");
+
+                var log = Field<ListView>(form, "listViewEv").Items.Cast<ListViewItem>().Select(row => row.Text).ToList();
+                Assert.Contains("Server started on port 40000: Ok rc (1)", log);
+                Assert.Contains("Started client file send: Ok Rc: (1)", log);
+                Events(3);
+                Assert.Equal(data, File.ReadAllBytes(Path.Combine(serverDir, "demo.bin")));
+            }
         }
     }
 }

@@ -152,9 +152,9 @@ namespace HsTftpNET_DemoCS
             // Set local IP address to use
             HsTftp.HsTftpDllSetIpIndex(selected_IP_index);
 
-            // Must parse as a 16-bit signed number or this throws; by then the old server is
+            // Must parse as a 16-bit unsigned number or this throws; by then the old server is
             // already destroyed, so no server is left running.
-            serverPort = System.Convert.ToInt16(textBoxServerPort.Text);
+            serverPort = System.Convert.ToUInt16(textBoxServerPort.Text);
             rc = HsTftp.HsTftpDllServerStart(serverPort, textBoxDir.Text);
             msgStr = string.Format("Server started on port {0}: {1} rc ({2})", serverPort, (rc == HS_TFTP_RC_OK) ? "Ok" : "Fail", rc);
             write_event(msgStr);
@@ -440,9 +440,9 @@ namespace HsTftpNET_DemoCS
             StringBuilder rem_ip = new StringBuilder(16);
             StringBuilder filename = new StringBuilder(256);
 
-            // Same 16-bit parse as the server port; invalid text throws before any transfer
-            // starts.
-            k = System.Convert.ToInt16(textBoxPort.Text);
+            // Same 16-bit unsigned parse as the server port; invalid text throws before any
+            // transfer starts.
+            k = System.Convert.ToUInt16(textBoxPort.Text);
             rc = HsTftp.HsTftpDllClientSendFile(textBoxIP.Text,
                                     k,
                                     textBox1.Text,
@@ -468,7 +468,7 @@ namespace HsTftpNET_DemoCS
             StringBuilder rem_ip = new StringBuilder(16);
             StringBuilder filename = new StringBuilder(256);
 
-            k = System.Convert.ToInt16(textBoxPort.Text);
+            k = System.Convert.ToUInt16(textBoxPort.Text);
             rc = HsTftp.HsTftpDllClientReceiveFile(textBoxIP.Text,
                                         k,
                                         textBox1.Text,

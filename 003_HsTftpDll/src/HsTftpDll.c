@@ -160,6 +160,22 @@ static int receive(int sock, unsigned char *buf, size_t size, struct sockaddr_in
     return 0;
 }
 
+static void put_header(unsigned char *pkt, int opcode, uint16_t number)
+{
+    pkt[0] = 0;
+    pkt[1] = opcode;
+    pkt[2] = number >> 8;
+    pkt[3] = number & 0xff;
+}
+
+static void count_block(session_t *s, int bytes)
+{
+    pthread_mutex_lock(&lock);
+    s->block_nr++;
+    s->bytes_nr += bytes;
+    pthread_mutex_unlock(&lock);
+}
+
 static int active_sessions(void)
 {
     int n = 0;
@@ -184,7 +200,7 @@ static void *run_session(void *arg)
         len = 2 + sprintf((char *)pkt + 2, "%s", s->request) + 1;
         len += sprintf((char *)pkt + len, "octet") + 1;
     } else if (s->op == TFTPDLL_SESSION_RX) {
-        memcpy(pkt, "\0\4\0\0", 4);  /* ACK 0 accepts the write request */
+        put_header(pkt, OP_ACK, 0);  /* ACK 0 accepts the write request */
         len = 4;
     } else {
         pkt[1] = len = 0;  /* a zero ACK below sends block 1 */
@@ -229,12 +245,8 @@ static void *run_session(void *arg)
             break;
         }
         if (s->op == TFTPDLL_SESSION_TX && opcode == OP_ACK && number == block) {
-            if (pkt[1] == OP_DATA) {
-                pthread_mutex_lock(&lock);
-                s->block_nr++;
-                s->bytes_nr += len - 4;
-                pthread_mutex_unlock(&lock);
-            }
+            if (pkt[1] == OP_DATA)
+                count_block(s, len - 4);
             if (last) {
                 ev = TFTPDLL_EV_FILE_TX_COMPLETE;
                 break;
@@ -245,11 +257,7 @@ static void *run_session(void *arg)
                 ev = TFTPDLL_EV_ERROR;
                 break;
             }
-            block++;
-            pkt[0] = 0;
-            pkt[1] = OP_DATA;
-            pkt[2] = block >> 8;
-            pkt[3] = block & 0xff;
+            put_header(pkt, OP_DATA, ++block);
             len = 4 + n;
             last = n < BLOCK_SIZE;
             tries = 0;
@@ -261,14 +269,8 @@ static void *run_session(void *arg)
                     ev = TFTPDLL_EV_FWR_ERROR;
                     break;
                 }
-                block++;
-                pthread_mutex_lock(&lock);
-                s->block_nr++;
-                s->bytes_nr += n - 4;
-                pthread_mutex_unlock(&lock);
-                memcpy(pkt, "\0\4", 2);
-                pkt[2] = block >> 8;
-                pkt[3] = block & 0xff;
+                count_block(s, n - 4);
+                put_header(pkt, OP_ACK, ++block);
                 len = 4;
                 if (n - 4 < BLOCK_SIZE) {
                     sendto(s->sock, pkt, len, 0, (struct sockaddr *)&s->peer, sizeof s->peer);

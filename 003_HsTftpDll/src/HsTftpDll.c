@@ -176,6 +176,22 @@ static void count_block(session_t *s, int bytes)
     pthread_mutex_unlock(&lock);
 }
 
+/* The evaluation version's use count: true once its sessions are used up. */
+static int eval_exceeded(void)
+{
+    int exceeded;
+    pthread_mutex_lock(&lock);
+    exceeded = uses >= EVAL_USES;
+    pthread_mutex_unlock(&lock);
+    return exceeded;
+}
+
+/* The file a session sends (TX) is read, the one it receives (RX) is written. */
+static int open_file(const char *path, int op)
+{
+    return op == TFTPDLL_SESSION_TX ? open(path, O_RDONLY) : open(path, O_WRONLY | O_CREAT | O_TRUNC, 0644);
+}
+
 static int active_sessions(void)
 {
     int n = 0;
@@ -339,28 +355,25 @@ static void *run_server(void *arg)
     int n;
     (void)arg;
     while ((n = receive(server_sock, buf, sizeof buf - 1, &from)) >= 0) {
-        int opcode = buf[0] << 8 | buf[1], fd, exceeded;
+        int opcode = buf[0] << 8 | buf[1], fd;
+        int op = opcode == OP_RRQ ? TFTPDLL_SESSION_TX : TFTPDLL_SESSION_RX;
         char *name = (char *)buf + 2;
         if (n == 0 || (opcode != OP_RRQ && opcode != OP_WRQ))
             continue;
         buf[n] = 0;  /* the mode and any options (RFC 2347) after the name are ignored */
-        pthread_mutex_lock(&lock);
-        exceeded = uses >= EVAL_USES;
-        pthread_mutex_unlock(&lock);
-        if (exceeded) {
+        if (eval_exceeded()) {
             send_error(server_sock, &from, 0, "Evaluation version use count exceeded");
             push_event(opcode == OP_RRQ ? TFTPDLL_EV_READREQ_REJ_EVAL : TFTPDLL_EV_WRITEREQ_REJ_EVAL, 0);
             continue;
         }
         local_path(path, sizeof path, name);
-        fd = opcode == OP_RRQ ? open(path, O_RDONLY) : open(path, O_WRONLY | O_CREAT | O_TRUNC, 0644);
+        fd = open_file(path, op);
         if (fd < 0) {
             send_error(server_sock, &from, opcode == OP_RRQ ? 1 : 2,
                        opcode == OP_RRQ ? "File not found" : "Access violation");
             continue;
         }
-        if (!start_session(TFTPDLL_SESSION_SERVER, opcode == OP_RRQ ? TFTPDLL_SESSION_TX : TFTPDLL_SESSION_RX,
-                           name, fd, from, SERVER_RETRIES, "")) {
+        if (!start_session(TFTPDLL_SESSION_SERVER, op, name, fd, from, SERVER_RETRIES, "")) {
             send_error(server_sock, &from, 0, "No free session");
             close(fd);
         }
@@ -374,16 +387,13 @@ static int client_transfer(const char *ip_address, int32_t port, const char *fil
     struct sockaddr_in peer = { .sin_family = AF_INET, .sin_port = htons((uint16_t)port) };
     char path[8192];
     const char *remote;
-    int fd, exceeded;
-    pthread_mutex_lock(&lock);
-    exceeded = uses >= EVAL_USES;
-    pthread_mutex_unlock(&lock);
-    if (exceeded)
+    int fd;
+    if (eval_exceeded())
         return HS_TFTP_RC_EVAL_USE_EXCEEDED;
     if (inet_pton(AF_INET, ip_address, &peer.sin_addr) != 1)
         return HS_TFTP_RC_INVALID_PAR;
     local_path(path, sizeof path, filename);
-    fd = op == TFTPDLL_SESSION_TX ? open(path, O_RDONLY) : open(path, O_WRONLY | O_CREAT | O_TRUNC, 0644);
+    fd = open_file(path, op);
     if (fd < 0)
         return HS_TFTP_RC_FOPEN;
     remote = strrchr(path, '/') + 1;

@@ -215,17 +215,25 @@ namespace HsTftpDllCs.Tests
                 Field<TextBox>(form, "textBoxServerPort").Text = "40000";
                 Field<TextBox>(form, "textBoxDir").Text = serverDir;
                 Call(form, "buttonStartServer_Click");
+                // A port that does not parse is logged and keeps the running server and starts no transfer.
+                Field<TextBox>(form, "textBoxServerPort").Text = "abc";
+                Call(form, "buttonStartServer_Click");
 
                 byte[] data = Bytes(700);
                 File.WriteAllBytes(Path.Combine(clientDir, "demo.bin"), data);
                 Field<TextBox>(form, "textBoxIP").Text = "127.0.0.1";
-                Field<TextBox>(form, "textBoxPort").Text = "40000";
+                Field<TextBox>(form, "textBoxPort").Text = "abc";
                 Field<TextBox>(form, "textBox1").Text = Path.Combine(clientDir, "demo.bin");
+                Call(form, "buttonSend_Click");
+                Call(form, "buttonRecv_Click");
+                Field<TextBox>(form, "textBoxPort").Text = "40000";
                 Call(form, "buttonSend_Click");
 
                 var log = Field<ListView>(form, "listViewEv").Items.Cast<ListViewItem>().Select(row => row.Text).ToList();
                 Assert.Contains("Server started on port 40000: Ok rc (1)", log);
                 Assert.Contains("Started client file send: Ok Rc: (1)", log);
+                Assert.Contains("Invalid server port, please enter 0 to 65535", log);
+                Assert.Equal(2, log.Count(line => line == "Invalid port, please enter 0 to 65535"));
                 Events(3);
                 Assert.Equal(data, File.ReadAllBytes(Path.Combine(serverDir, "demo.bin")));
             }

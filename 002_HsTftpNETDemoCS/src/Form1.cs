@@ -125,6 +125,7 @@ namespace HsTftpNET_DemoCS
             string msgStr;
             int selected_IP_index;
             int serverPort;
+            ushort port;
             StringBuilder addrStr = new StringBuilder(16);
             int if_count = 0;
 
@@ -139,6 +140,13 @@ namespace HsTftpNET_DemoCS
             msgStr = string.Format("Selected local ip index {0}", selected_IP_index);
             write_event(msgStr);
 
+            // The port must parse as a 16-bit unsigned number before the running server is destroyed.
+            if (!System.UInt16.TryParse(textBoxServerPort.Text, out port))
+            {
+                write_event("Invalid server port, please enter 0 to 65535");
+                return;
+            }
+
             // Clear session list
             listView1.Items.Clear();
 
@@ -152,9 +160,7 @@ namespace HsTftpNET_DemoCS
             // Set local IP address to use
             HsTftp.HsTftpDllSetIpIndex(selected_IP_index);
 
-            // Must parse as a 16-bit unsigned number or this throws; by then the old server is
-            // already destroyed, so no server is left running.
-            serverPort = System.Convert.ToUInt16(textBoxServerPort.Text);
+            serverPort = port;
             rc = HsTftp.HsTftpDllServerStart(serverPort, textBoxDir.Text);
             msgStr = string.Format("Server started on port {0}: {1} rc ({2})", serverPort, (rc == HS_TFTP_RC_OK) ? "Ok" : "Fail", rc);
             write_event(msgStr);
@@ -435,14 +441,19 @@ namespace HsTftpNET_DemoCS
         {
             int rc;
             int k;
+            ushort port;
             int session = 0;
             string msgStr;
             StringBuilder rem_ip = new StringBuilder(16);
             StringBuilder filename = new StringBuilder(256);
 
-            // Same 16-bit unsigned parse as the server port; invalid text throws before any
-            // transfer starts.
-            k = System.Convert.ToUInt16(textBoxPort.Text);
+            // Same 16-bit unsigned parse as the server port; invalid text starts no transfer.
+            if (!System.UInt16.TryParse(textBoxPort.Text, out port))
+            {
+                write_event("Invalid port, please enter 0 to 65535");
+                return;
+            }
+            k = port;
             rc = HsTftp.HsTftpDllClientSendFile(textBoxIP.Text,
                                     k,
                                     textBox1.Text,
@@ -463,12 +474,18 @@ namespace HsTftpNET_DemoCS
         {
             int rc;
             int k;
+            ushort port;
             int session = 0;
             string msgStr;
             StringBuilder rem_ip = new StringBuilder(16);
             StringBuilder filename = new StringBuilder(256);
 
-            k = System.Convert.ToUInt16(textBoxPort.Text);
+            if (!System.UInt16.TryParse(textBoxPort.Text, out port))
+            {
+                write_event("Invalid port, please enter 0 to 65535");
+                return;
+            }
+            k = port;
             rc = HsTftp.HsTftpDllClientReceiveFile(textBoxIP.Text,
                                         k,
                                         textBox1.Text,

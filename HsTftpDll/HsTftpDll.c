@@ -433,16 +433,16 @@ int HsTftpDllServerStart(int32_t tftp_port, const char *working_dir)
     return HS_TFTP_RC_OK;
 }
 
-int HsTftpDllClientReceiveFile(const char *ip_address, int32_t port, const char *filename, int32_t user_handle,
+int HsTftpDllClientReceiveFile(const char *ip_address, int32_t port, const char *filename, int32_t retries,
                                int32_t *session_handle)
 {
-    return client_transfer(ip_address, port, filename, user_handle, session_handle, TFTPDLL_SESSION_RX);
+    return client_transfer(ip_address, port, filename, retries, session_handle, TFTPDLL_SESSION_RX);
 }
 
-int HsTftpDllClientSendFile(const char *ip_address, int32_t port, const char *filename, int32_t user_handle,
+int HsTftpDllClientSendFile(const char *ip_address, int32_t port, const char *filename, int32_t retries,
                             int32_t *session_handle)
 {
-    return client_transfer(ip_address, port, filename, user_handle, session_handle, TFTPDLL_SESSION_TX);
+    return client_transfer(ip_address, port, filename, retries, session_handle, TFTPDLL_SESSION_TX);
 }
 
 int HsTftpDllDestroy(void)

@@ -14,10 +14,10 @@ namespace HsTftpDllCs
         public static extern int HsTftpDllServerStart(int tftp_port, string working_dir);
 
         [DllImport("HsTftpDll.dll", CharSet = CharSet.Ansi)]
-        public static extern int HsTftpDllClientReceiveFile(string ip_address, int port, string filename, int user_handle, ref int session_handle);
+        public static extern int HsTftpDllClientReceiveFile(string ip_address, int port, string filename, int retries, ref int session_handle);
 
         [DllImport("HsTftpDll.dll", CharSet = CharSet.Ansi)]
-        public static extern int HsTftpDllClientSendFile(string ip_address, int port, string filename, int user_handle, ref int session_handle);
+        public static extern int HsTftpDllClientSendFile(string ip_address, int port, string filename, int retries, ref int session_handle);
 
         [DllImport("HsTftpDll.dll", CharSet = CharSet.Ansi)]
         public static extern int HsTftpDllDestroy();

@@ -124,8 +124,7 @@ namespace HsTftpNET_DemoCS
             int rc;
             string msgStr;
             int selected_IP_index;
-            int serverPort;
-            ushort port;
+            ushort serverPort;
             StringBuilder addrStr = new StringBuilder(16);
             int if_count = 0;
 
@@ -141,7 +140,7 @@ namespace HsTftpNET_DemoCS
             write_event(msgStr);
 
             // The port must parse as a 16-bit unsigned number before the running server is destroyed.
-            if (!System.UInt16.TryParse(textBoxServerPort.Text, out port))
+            if (!System.UInt16.TryParse(textBoxServerPort.Text, out serverPort))
             {
                 write_event("Invalid server port, please enter 0 to 65535");
                 return;
@@ -160,7 +159,6 @@ namespace HsTftpNET_DemoCS
             // Set local IP address to use
             HsTftp.HsTftpDllSetIpIndex(selected_IP_index);
 
-            serverPort = port;
             rc = HsTftp.HsTftpDllServerStart(serverPort, textBoxDir.Text);
             msgStr = string.Format("Server started on port {0}: {1} rc ({2})", serverPort, (rc == HS_TFTP_RC_OK) ? "Ok" : "Fail", rc);
             write_event(msgStr);
@@ -300,7 +298,6 @@ namespace HsTftpNET_DemoCS
             string msgStr;
             int eventType = TFTPDLL_NO_EVENTS;	// One of the predefined types
             int eventSession = 0;			// Session handle for the event
-            StringBuilder filename = new StringBuilder(16);
 
             // Query for any events
             rc = HsTftp.HsTftpDllReadEvents(ref eventType, ref eventSession);
@@ -440,12 +437,9 @@ namespace HsTftpNET_DemoCS
         private void buttonSend_Click(object sender, EventArgs e)
         {
             int rc;
-            int k;
             ushort port;
             int session = 0;
             string msgStr;
-            StringBuilder rem_ip = new StringBuilder(16);
-            StringBuilder filename = new StringBuilder(256);
 
             // Same 16-bit unsigned parse as the server port; invalid text starts no transfer.
             if (!System.UInt16.TryParse(textBoxPort.Text, out port))
@@ -453,9 +447,8 @@ namespace HsTftpNET_DemoCS
                 write_event("Invalid port, please enter 0 to 65535");
                 return;
             }
-            k = port;
             rc = HsTftp.HsTftpDllClientSendFile(textBoxIP.Text,
-                                    k,
+                                    port,
                                     textBox1.Text,
                                     5,		//retry_value
                                     ref session);
@@ -473,21 +466,17 @@ namespace HsTftpNET_DemoCS
         private void buttonRecv_Click(object sender, EventArgs e)
         {
             int rc;
-            int k;
             ushort port;
             int session = 0;
             string msgStr;
-            StringBuilder rem_ip = new StringBuilder(16);
-            StringBuilder filename = new StringBuilder(256);
 
             if (!System.UInt16.TryParse(textBoxPort.Text, out port))
             {
                 write_event("Invalid port, please enter 0 to 65535");
                 return;
             }
-            k = port;
             rc = HsTftp.HsTftpDllClientReceiveFile(textBoxIP.Text,
-                                        k,
+                                        port,
                                         textBox1.Text,
                                         5,      // Retry value
                                         ref session);
